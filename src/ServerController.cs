@@ -9,7 +9,7 @@ using System.Management;
 
 namespace YscqLauncher
 {
-    class XYSDK
+    public class XYSDK
 	{
         public static XYSDK Instance
         {
@@ -90,7 +90,7 @@ namespace YscqLauncher
 
 			byte[] data_ = Encoding.UTF8.GetBytes(info);
 
-			HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(registerUrl);
+			HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(Utils.GetUrl(registerUrl));
 			webRequest.Method = "POST";
 			webRequest.ContentType = "application/json";
 			webRequest.ContentType = "application/x-www-form-urlencoded;charset=utf-8";
@@ -198,7 +198,7 @@ namespace YscqLauncher
 
 			byte[] data_ = Encoding.UTF8.GetBytes(info);
 
-			HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(loginUrl);
+			HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(Utils.GetUrl(loginUrl));
 			webRequest.Method = "POST";
 			webRequest.ContentType = "application/json";
 			webRequest.ContentType = "application/x-www-form-urlencoded;charset=utf-8";
@@ -268,6 +268,41 @@ namespace YscqLauncher
 
 		public void ReportData(string type)
         {
+			string aId = "0";
+			if (_serverInstance.agent_id != null && _serverInstance.agent_id.Length > 0)
+			{
+				aId = _serverInstance.agent_id;
+			}
+
+			Dictionary<string, string> param = new Dictionary<string, string>
+			{
+				{ "type", type },
+				{ "aid" , aId },
+				{ "gid", game_id },
+				{ "time" , Utils.GetTimestamp() }
+			};
+			string info = Utils.BuildQuery(param);
+			info = info + "&sign=" + Utils.Md5(info + secret_key, true);
+			byte[] data_ = Encoding.UTF8.GetBytes(info);
+
+			try
+			{
+				HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(Utils.GetUrl(reportUrl));
+				webRequest.Method = "POST";
+				webRequest.ContentType = "application/x-www-form-urlencoded;charset=utf-8";
+				using (Stream stream = webRequest.GetRequestStream())
+				{
+					stream.Write(data_, 0, data_.Length);
+				}
+				using (WebResponse response = webRequest.GetResponse())
+				using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
+				{
+					reader.ReadToEnd();
+				}
+			}
+			catch (WebException)
+			{
+			}
 		}
 
 		public bool CheckRealName()
@@ -289,7 +324,7 @@ namespace YscqLauncher
 			info = info + "&sign=" + sign;
 			byte[] data_ = Encoding.UTF8.GetBytes(info);
 
-			HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(checkRealNameUrl);
+			HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(Utils.GetUrl(checkRealNameUrl));
 			webRequest.Method = "POST";
 			webRequest.ContentType = "application/json";
 			webRequest.ContentType = "application/x-www-form-urlencoded;charset=utf-8";
@@ -380,7 +415,7 @@ namespace YscqLauncher
 			info = info + "&sign=" + sign;
 			byte[] data_ = Encoding.UTF8.GetBytes(info);
 
-			HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(place_accountUrl);
+			HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(Utils.GetUrl(place_accountUrl));
 			webRequest.Method = "POST";
 			webRequest.ContentType = "application/json";
 			webRequest.ContentType = "application/x-www-form-urlencoded;charset=utf-8";
@@ -449,7 +484,7 @@ namespace YscqLauncher
 	}
 
 
-	class XinXinSDK
+	public class XinXinSDK
 	{
 		public static XinXinSDK Instance
 		{
@@ -536,7 +571,7 @@ namespace YscqLauncher
 
 			byte[] data_ = Encoding.UTF8.GetBytes(data_reg);
 
-            HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(reg_url);
+            HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(Utils.GetUrl(reg_url));
 			webRequest.Method = "POST";
 			webRequest.Headers["AUTHORIZATION"] = authorization;
 			webRequest.ContentType = "application/x-www-form-urlencoded";
@@ -614,7 +649,7 @@ namespace YscqLauncher
 
 			byte[] data = System.Text.Encoding.UTF8.GetBytes(info);
 
-			HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(reg_url);
+			HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(Utils.GetUrl(reg_url));
 			webRequest.Method = "POST";
 			webRequest.Headers["AUTHORIZATION"] = authorization;
 			webRequest.ContentType = "application/x-www-form-urlencoded";
