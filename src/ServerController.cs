@@ -94,14 +94,14 @@ namespace YscqLauncher
 			webRequest.Method = "POST";
 			webRequest.ContentType = "application/json";
 			webRequest.ContentType = "application/x-www-form-urlencoded;charset=utf-8";
-			using (Stream stream = webRequest.GetRequestStream())
-			{
-				stream.Write(data_, 0, data_.Length);
-			}
-
-
 			try
 			{
+				using (Stream stream = webRequest.GetRequestStream())
+				{
+					stream.Write(data_, 0, data_.Length);
+				}
+
+
                 Utils.SetCertificatePolicy();
 				HttpWebResponse response = (HttpWebResponse)webRequest.GetResponse();
 
@@ -202,13 +202,13 @@ namespace YscqLauncher
 			webRequest.Method = "POST";
 			webRequest.ContentType = "application/json";
 			webRequest.ContentType = "application/x-www-form-urlencoded;charset=utf-8";
-			using (Stream stream = webRequest.GetRequestStream())
-			{
-				stream.Write(data_, 0, data_.Length);
-			}
-
 			try
 			{
+				using (Stream stream = webRequest.GetRequestStream())
+				{
+					stream.Write(data_, 0, data_.Length);
+				}
+
                 Utils.SetCertificatePolicy();
 				HttpWebResponse response = (HttpWebResponse)webRequest.GetResponse();
 
@@ -328,13 +328,13 @@ namespace YscqLauncher
 			webRequest.Method = "POST";
 			webRequest.ContentType = "application/json";
 			webRequest.ContentType = "application/x-www-form-urlencoded;charset=utf-8";
-			using (Stream stream = webRequest.GetRequestStream())
-			{
-				stream.Write(data_, 0, data_.Length);
-			}
-
 			try
 			{
+				using (Stream stream = webRequest.GetRequestStream())
+				{
+					stream.Write(data_, 0, data_.Length);
+				}
+
                 Utils.SetCertificatePolicy();
 				HttpWebResponse response = (HttpWebResponse)webRequest.GetResponse();
 
@@ -419,13 +419,13 @@ namespace YscqLauncher
 			webRequest.Method = "POST";
 			webRequest.ContentType = "application/json";
 			webRequest.ContentType = "application/x-www-form-urlencoded;charset=utf-8";
-			using (Stream stream = webRequest.GetRequestStream())
-			{
-				stream.Write(data_, 0, data_.Length);
-			}
-
 			try
 			{
+				using (Stream stream = webRequest.GetRequestStream())
+				{
+					stream.Write(data_, 0, data_.Length);
+				}
+
                 Utils.SetCertificatePolicy();
 				HttpWebResponse response = (HttpWebResponse)webRequest.GetResponse();
 
@@ -575,14 +575,14 @@ namespace YscqLauncher
 			webRequest.Method = "POST";
 			webRequest.Headers["AUTHORIZATION"] = authorization;
 			webRequest.ContentType = "application/x-www-form-urlencoded";
-			using (Stream stream = webRequest.GetRequestStream())
-            {
-				stream.Write(data_, 0, data_.Length);
-			}
-
-
 			try
 			{
+				using (Stream stream = webRequest.GetRequestStream())
+				{
+					stream.Write(data_, 0, data_.Length);
+				}
+
+
 				HttpWebResponse response = (HttpWebResponse)webRequest.GetResponse();
 
 				using (Stream stream = response.GetResponseStream())
@@ -653,14 +653,14 @@ namespace YscqLauncher
 			webRequest.Method = "POST";
 			webRequest.Headers["AUTHORIZATION"] = authorization;
 			webRequest.ContentType = "application/x-www-form-urlencoded";
-			using (Stream stream = webRequest.GetRequestStream())
-			{
-				stream.Write(data, 0, data.Length);
-			}
-
-
 			try
 			{
+				using (Stream stream = webRequest.GetRequestStream())
+				{
+					stream.Write(data, 0, data.Length);
+				}
+
+
 				HttpWebResponse response = (HttpWebResponse)webRequest.GetResponse();
 
 				using (Stream stream = response.GetResponseStream())

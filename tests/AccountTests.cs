@@ -36,6 +36,10 @@ namespace YscqLauncher.Tests
 
 			XYSDK.Instance.nameToken = "";
 			Assert.False(XYSDK.Instance.RequestPlaceAccount());
+
+			stub.Stop();
+			XYSDK.Instance.nameToken = "agent-token-1";
+			Assert.False(XYSDK.Instance.RequestPlaceAccount());
 		}
 
 		[Fact]
