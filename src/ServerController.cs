@@ -92,7 +92,6 @@ namespace YscqLauncher
 
 			HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(Utils.GetUrl(registerUrl));
 			webRequest.Method = "POST";
-			webRequest.ContentType = "application/json";
 			webRequest.ContentType = "application/x-www-form-urlencoded;charset=utf-8";
 			try
 			{
@@ -200,7 +199,6 @@ namespace YscqLauncher
 
 			HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(Utils.GetUrl(loginUrl));
 			webRequest.Method = "POST";
-			webRequest.ContentType = "application/json";
 			webRequest.ContentType = "application/x-www-form-urlencoded;charset=utf-8";
 			try
 			{
@@ -326,7 +324,6 @@ namespace YscqLauncher
 
 			HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(Utils.GetUrl(checkRealNameUrl));
 			webRequest.Method = "POST";
-			webRequest.ContentType = "application/json";
 			webRequest.ContentType = "application/x-www-form-urlencoded;charset=utf-8";
 			try
 			{
@@ -417,7 +414,6 @@ namespace YscqLauncher
 
 			HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(Utils.GetUrl(place_accountUrl));
 			webRequest.Method = "POST";
-			webRequest.ContentType = "application/json";
 			webRequest.ContentType = "application/x-www-form-urlencoded;charset=utf-8";
 			try
 			{
