@@ -311,7 +311,7 @@ namespace YscqLauncher
 			{
 				aId = _serverInstance.agent_id;
 			}
-						Dictionary<string, string> param = new Dictionary<string, string>
+			Dictionary<string, string> param = new Dictionary<string, string>
 			{
 				{ "time", timestamp },
 				{ "uid", _SDKController._uid },
@@ -465,7 +465,8 @@ namespace YscqLauncher
 							return false;
 						}
 
-					}                }
+					}
+				}
 
 			}
 			catch (WebException)
